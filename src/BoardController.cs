@@ -576,6 +576,7 @@ public class BoardController : MonoBehaviour
 
                             if (!canAdd)
                                 m_clearAllPiecesWithIDs.Add(tmp.m_unqiueBoardPieceID);
+                            tmp.GetComponent<BoardPieceCircleBomb>().m_addedToClearAllPiecesWithIDsQueue = true;
 
                         }
                     }
