@@ -160,6 +160,7 @@ namespace UnityEngine
             }
 
             SceneName = a_name;
+            GUI.Drawn.Clear();
             int first = s_objects.Count;
             s_building = true;
             build();
