@@ -217,10 +217,10 @@ public class BoardController : MonoBehaviour
         m_boardPosEndPos = new Vector3((boardScreenShiftCol / 2 * m_colSpacing), -(boardScreenShiftRow / 2 * m_rowSpacing), 0.0f);
 
         if (!rowIsOdd)
-            m_boardPosStartPos.y -= (m_colSpacing / 2.0f);
+            m_boardPosStartPos.y -= (m_rowSpacing / 2.0f);
 
         if (!colIsOdd)
-            m_boardPosStartPos.x += (m_rowSpacing / 2.0f);
+            m_boardPosStartPos.x += (m_colSpacing / 2.0f);
 
         int index = 0;
         float offset = 0.0f;
