@@ -48,7 +48,7 @@ public class ObjGUI : MonoBehaviour
 		}
 	}
 
-	void PunchStopped()
+	void PathingEnded()
 	{
 		// Restarts the punch only while looping forever is enabled.
 		if(m_loopPunchForever)
@@ -74,7 +74,7 @@ public class ObjGUI : MonoBehaviour
 	
 	public void EnableiTween(bool a_loopPunchForever)
 	{
-		// The flag is stored before the punch starts, so PunchStopped reads the new value.
+		// The flag is stored before the punch starts, so PathingEnded reads the new value.
 		m_loopPunchForever = a_loopPunchForever;
 		
 		iTween.PunchScale(	gameObject, 

@@ -80,7 +80,7 @@ public class ObjPunchPosition : MonoBehaviour
 		}
 	}
 
-	void PunchStopped()
+	void PathingEnded()
 	{
 		if(m_loopPunchForever)
 		{
