@@ -91,8 +91,32 @@ public static class Host
         board.m_boardPieceOneTap = Piece<BoardPieceOneTap>("OneTap", 0, BoardPiece.BoardType.ONE_TAP, 3.0f, pfxUse);
     }
 
+    /// <summary>
+    /// The GUI elements: a title punching its scale, a button punching its position after a delay
+    /// with its collision removed, and a frame whose collider is grown. Both punches loop through
+    /// their completion callback.
+    /// </summary>
     private static void BuildMainMenu()
     {
+        ObjGUI title = new GameObject("Title").AddComponent<ObjGUI>();
+        title.m_punchScaleLoopOnStart = true;
+        title.m_loopPunchForever = true;
+        title.m_loopOption = "none";
+
+        GameObject button = new GameObject("Button");
+        button.AddComponent<BoxCollider>();
+        ObjPunchPosition punch = button.AddComponent<ObjPunchPosition>();
+        punch.m_removeButtonCollision = true;
+        punch.m_delayStart = true;
+        punch.m_delayStartTimerMax = 1.0f;
+        punch.m_punchPositionLoopOnStart = true;
+        punch.m_loopPunchForever = true;
+        punch.m_loopOption = "none";
+        punch.m_hitPunchPosition = new Vector3(0.5f, 0.0f, 0.0f);
+
+        GameObject frame = new GameObject("Frame");
+        frame.AddComponent<BoxCollider>().size = new Vector3(2.0f, 1.0f, 1.0f);
+        frame.AddComponent<GUICollision>().m_scaleCollisionBy = 1.5f;
     }
 
     private static T Piece<T>(string a_name, int a_id, BoardPiece.BoardType a_type, float a_scale, ObjPFX a_pfxUse) where T : BoardPiece, new()
@@ -163,6 +187,11 @@ public static class Host
                 screen.AppendFormat("logo alpha: {0:0.00}\n", gameObject.GetComponent<Renderer>().material.GetColor("_Color").a);
             if (gameObject.GetComponent<Image>())
                 screen.AppendFormat("loading bar: {0:0%}\n", gameObject.GetComponent<Image>().fillAmount);
+            if (gameObject.GetComponent<ObjGUI>() || gameObject.GetComponent<ObjPunchPosition>() || gameObject.GetComponent<GUICollision>())
+            {
+                BoxCollider collider = gameObject.GetComponent<BoxCollider>();
+                screen.AppendFormat("{0}: position {1} scale {2} collider {3}\n", gameObject.name, gameObject.transform.position, gameObject.transform.localScale, collider ? collider.size.ToString() : "none");
+            }
             foreach (AudioSource source in gameObject.GetComponents<AudioSource>().Where(a_source => a_source.isPlaying))
                 screen.AppendFormat("sound playing: {0}{1}\n", source.clip.name, source.loop ? " (loop)" : "");
         }
