@@ -57,7 +57,7 @@ public class iTween
             m_to = (Vector3)a_args[a_toName],
             m_time = a_args.ContainsKey("time") ? Convert.ToSingle(a_args["time"]) : 1.0f,
             m_elapsed = a_args.ContainsKey("delay") ? -Convert.ToSingle(a_args["delay"]) : 0.0f,
-            m_loopType = (Convert.ToString(a_args["looptype"]) ?? "none").ToLowerInvariant(),
+            m_loopType = Convert.ToString(a_args["looptype"]).ToLowerInvariant(), // none unless loop or pingpong
             m_onComplete = a_args["oncomplete"] as string,
             m_onCompleteTarget = (a_args["oncompletetarget"] as GameObject) ?? a_target
         });
