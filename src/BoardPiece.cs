@@ -179,14 +179,14 @@ public class BoardPiece : MonoBehaviour
 		{
 			for(int i = 0; i < m_neighbouringIndices.Count; i++)
 			{
-				if(i >= 0 && i < m_boardController.GetMaxBoardPosIndex())
+				int index 	= (int) m_neighbouringIndices[i];
+				if(m_boardController && index >= 0 && index < m_boardController.GetMaxBoardPosIndex())
 				{
-					int index 	= (int) m_neighbouringIndices[i];
 					BoardPiece piece = m_boardController.GetBoardPiece(index);
 					if(piece)
 					{
 						// draw debug lines
-						Color color = new Color(Random.Range(100f, 255f), Random.Range(100f, 255f), Random.Range(100f, 255f), 255f);
+						Color color = new Color(Random.Range(100f, 255f) / 255f, Random.Range(100f, 255f) / 255f, Random.Range(100f, 255f) / 255f, 1f);
 						Debug.DrawLine(piece.transform.position, transform.position, color);
 					}
 				}
