@@ -109,6 +109,7 @@ public class SplashScreen : MonoBehaviour
 							m_fade = false;
 
 						m_fadeStatus = "FadeIn";
+						m_timer = 0.0f;
 					}
 
 				}
