@@ -932,7 +932,7 @@ public class BoardController : MonoBehaviour
 
         GUI.Label(new Rect(labelRect.x, labelRect.y + buttonHeight * yOffsetCount + 15.0f, labelRect.width, labelRect.height), "Min Link: ", fontStyle);
         m_textFieldMinNumLinks = GUI.TextField(new Rect(labelRect.x + 55.0f, labelRect.y + buttonHeight * yOffsetCount + 12.0f, labelRect.width, labelRect.height), m_textFieldMinNumLinks);
-        m_textFieldMinNumLinks = System.Text.RegularExpressions.Regex.Replace(m_textFieldMinNumLinks, @"[^0-9. ]", "");
+        m_textFieldMinNumLinks = System.Text.RegularExpressions.Regex.Replace(m_textFieldMinNumLinks, @"[^0-9 ]", "");
         yOffsetCount++;
 
         if (GUI.Button(new Rect(labelRect.x, labelRect.y + buttonHeight * yOffsetCount + 25.0f, labelRect.width, labelRect.height), "Change"))
