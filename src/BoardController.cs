@@ -300,9 +300,9 @@ public class BoardController : MonoBehaviour
                 {
                     // This works out to index - m_cols. It only works because the row above was
                     // already added to m_boardPiecesSpawned in row-major order.
-                    BoardPiece definitionOfBoardPieceAbove = m_boardPiecesSpawned[(i * m_cols) + (j - (m_cols))] as BoardPiece;
-                    bp.SetBoardPieceAbove(definitionOfBoardPieceAbove);
-                    definitionOfBoardPieceAbove.SetBoardPieceBelow(bp);
+                    BoardPiece boardPieceAbove = m_boardPiecesSpawned[(i * m_cols) + (j - (m_cols))] as BoardPiece;
+                    bp.SetBoardPieceAbove(boardPieceAbove);
+                    boardPieceAbove.SetBoardPieceBelow(bp);
                 }
 
                 // Adding in loop order keeps list position equal to board index. GetBoardPiece and
@@ -563,18 +563,18 @@ public class BoardController : MonoBehaviour
                     {
                         if (tmp.GetComponent<BoardPieceCircleBomb>())
                         {
-                            // canAdd becomes true when the ID is already queued, and only then is
-                            // the add skipped. This keeps each ID in the queue at most once.
-                            bool canAdd = false;
+                            // alreadyQueued becomes true when the ID is already queued, and only
+                            // then is the add skipped. This keeps each ID in the queue at most once.
+                            bool alreadyQueued = false;
 
                             for (int j = 0; j < m_clearAllPiecesWithIDs.Count; j++)
                             {
                                 int id = (int)m_clearAllPiecesWithIDs[j];
                                 if (id == tmp.m_unqiueBoardPieceID)
-                                    canAdd = true;
+                                    alreadyQueued = true;
                             }
 
-                            if (!canAdd)
+                            if (!alreadyQueued)
                                 m_clearAllPiecesWithIDs.Add(tmp.m_unqiueBoardPieceID);
                             tmp.GetComponent<BoardPieceCircleBomb>().m_addedToClearAllPiecesWithIDsQueue = true;
 
