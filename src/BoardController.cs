@@ -223,7 +223,6 @@ public class BoardController : MonoBehaviour
             m_boardPosStartPos.x += (m_colSpacing / 2.0f);
 
         int index = 0;
-        float offset = 0.0f;
 
         // loop for each each board row here
         for (int i = 0; i < m_rows; i++)
@@ -323,8 +322,7 @@ public class BoardController : MonoBehaviour
     {
         if (a_index < m_boardPiecesSpawned.Count)
         {
-            BoardPiece bp = m_boardPiecesSpawned[a_index] as BoardPiece;
-            return bp;
+            return m_boardPiecesSpawned[a_index] as BoardPiece;
         }
 
         return null;
@@ -642,7 +640,6 @@ public class BoardController : MonoBehaviour
         {
             bool exhausted = false;
             int boardPiecesSpawnedCount = 0;
-            int foundMatchesCount = 0;
 
             BoardPiece piece = m_boardPiecesSpawned[boardPiecesSpawnedCount] as BoardPiece;
             boardPiecesSpawnedCount++;
@@ -703,7 +700,7 @@ public class BoardController : MonoBehaviour
 
                         for (int i = 0; i < match.Count; i++)
                         {
-                            matchStore.Add(match[i] as BoardPiece);
+                            matchStore.Add(match[i]);
                         }
 
                         m_allMatches.Add(matchStore);
