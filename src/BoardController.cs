@@ -900,7 +900,7 @@ public class BoardController : MonoBehaviour
         Rect labelRect = new Rect(10.0f, 10.0f, width, height);
 
         // The label is centred roughly, moving left by one unit per digit of the score.
-        GUI.Label(new Rect((Screen.width * 0.5f) - (m_score.ToString().Length) - 10.0f, 10.0f, 100.0f, 30.0f), "Score: " + m_score, fontStyle);
+        GUI.Label(new Rect((Screen.width * 0.5f) - (m_score.ToString().Length) - 10.0f, 10.0f, width, buttonHeight), "Score: " + m_score, fontStyle);
 
         GUI.Label(labelRect, "Rows: ", fontStyle);
         m_textFieldRows = GUI.TextField(new Rect(labelRect.x + 35.0f, labelRect.y, labelRect.width, labelRect.height), m_textFieldRows);
@@ -924,7 +924,7 @@ public class BoardController : MonoBehaviour
         yOffsetCount++;
 
         GUI.Label(new Rect(labelRect.x, labelRect.y + buttonHeight * yOffsetCount, labelRect.width + 30.0f, labelRect.height), "Camera View Size", fontStyle);
-        Camera.main.orthographicSize = GUI.HorizontalSlider(new Rect(labelRect.x, labelRect.y + buttonHeight * yOffsetCount + 25.0f, 100.0f, 30.0f), Camera.main.orthographicSize, 1.0f, 100.0f);
+        Camera.main.orthographicSize = GUI.HorizontalSlider(new Rect(labelRect.x, labelRect.y + buttonHeight * yOffsetCount + 25.0f, width, buttonHeight), Camera.main.orthographicSize, 1.0f, 100.0f);
         yOffsetCount++;
 
         GUI.Label(new Rect(labelRect.x, labelRect.y + buttonHeight * yOffsetCount + 15.0f, labelRect.width, labelRect.height), "Min Link: ", fontStyle);
